@@ -62,8 +62,9 @@ public class UILoadingScript : MonoBehaviour {
 			FiveRocks.SetUserCohortVariable(1, string.Empty + count);
 			FiveRocks.SetUserCohortVariable(2, string.Empty + deathCount);
 #endif
+			var life = data.life;
 			SecurePrefs.GetInstance().Reset();
-			switch(data.life) {
+			switch(life) {
 			case 1:
 				SecurePrefs.GetInstance().data.ending1 = true;
 				break;
@@ -78,7 +79,7 @@ public class UILoadingScript : MonoBehaviour {
 				break;
 			}
 			SecurePrefs.GetInstance().Save();
-			Application.LoadLevel(string.Format("ending{0}", data.life));
+			Application.LoadLevel(string.Format("ending{0}", life));
 		}
 	}
 }

@@ -122,7 +122,7 @@ namespace UnityEngine
 				if ((layerMask & 1 << c.gameObject.layer) == 0)
 					continue;
 				float t = d == Vector2.zero ? (c.Closest(origin) == origin ? 0 : float.PositiveInfinity) : c.Cast(origin, d);
-				if (t <= distance && (hit.collider is null || t < hit.distance))
+				if (t <= distance && t < float.PositiveInfinity && (hit.collider is null || t < hit.distance))
 					hit = new RaycastHit2D { collider = c, point = origin + d * t, distance = t };
 			}
 			return hit;
