@@ -231,25 +231,18 @@ public class MechanismTests : Scene
 		var generator = Add<PolygonGenerator>("Generator", 3, 0);
 		Host.Step();
 		generator.generate();
-		Vector2[] points = generator.GetComponent<PolygonCollider2D>().points;
-		Assert.InRange(points.Length, 4, 8);
-		Assert.Equal((-1f, 1f, 1.5f, 2.5f), (points.Min(p => p.x), points.Max(p => p.x), points.Min(p => p.y), points.Max(p => p.y)), new Bounds(0.1f));
-
+		Corners(generator, 1, 1.5f, 2.5f);
+		Assert.InRange(generator.GetComponent<PolygonCollider2D>().points.Length, 4, 8);
 		generator.generateBox = true;
 		generator.generate();
-		points = generator.GetComponent<PolygonCollider2D>().points;
-		Assert.Equal((-2f, 2f, 0.5f, 3.5f), (points.Min(p => p.x), points.Max(p => p.x), points.Min(p => p.y), points.Max(p => p.y)), new Bounds(0.1f));
+		Corners(generator, 2, 0.5f, 3.5f);
 	}
 
-	class Bounds : System.Collections.Generic.IEqualityComparer<(float, float, float, float)>
+	static void Corners(PolygonGenerator generator, float x, float bottom, float top)
 	{
-		readonly float e;
-		public Bounds(float e) { this.e = e; }
-		public bool Equals((float, float, float, float) a, (float, float, float, float) b)
-		{
-			return System.Math.Abs(a.Item1 - b.Item1) < e && System.Math.Abs(a.Item2 - b.Item2) < e && System.Math.Abs(a.Item3 - b.Item3) < e && System.Math.Abs(a.Item4 - b.Item4) < e;
-		}
-		public int GetHashCode((float, float, float, float) a) { return 0; }
+		Vector2[] points = generator.GetComponent<PolygonCollider2D>().points;
+		foreach (Vector2 corner in new[] { new Vector2(-x, top), new Vector2(x, top), new Vector2(x, bottom), new Vector2(-x, bottom) })
+			Assert.Contains(points, p => Vector2.Distance(p, corner) < 0.1f);
 	}
 
 	[Fact]

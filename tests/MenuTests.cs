@@ -12,12 +12,13 @@ public class MenuTests : Scene
 	public void SavedProgressLoadsSavesAndResetsKeepingEndingsAndSettings()
 	{
 		PlayerPrefs.SetInt("level", 7);
+		PlayerPrefs.SetInt("life", 2);
 		PlayerPrefs.SetInt("ending2", 1);
 		PlayerPrefs.SetInt("DeathCount", 3);
 		var prefs = Add<SecurePrefs>("SecurePrefs");
 		Host.Step();
 		PlayerData d = prefs.data;
-		Assert.Equal((7, 4, 0, 1f, true, true, true, false), (d.level, d.life, d.soul, d.fxVolume, d.isVibrate, d.isStaticPad, d.ending2, d.ending1));
+		Assert.Equal((7, 2, 0, 1f, true, true, true, false), (d.level, d.life, d.soul, d.fxVolume, d.isVibrate, d.isStaticPad, d.ending2, d.ending1));
 
 		d.soul = 5;
 		d.isVibrate = false;
@@ -252,6 +253,8 @@ public class MenuTests : Scene
 	[Fact]
 	public void GameOverButtonRetriesTheLevelOrGoesToTheWorldMap()
 	{
+		Application.LoadLevel("WorldMap");
+		Host.Step();
 		Application.LoadLevel("5");
 		Host.Step();
 		var ui = Add<UIScript>("UI");
