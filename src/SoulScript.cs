@@ -6,7 +6,7 @@ using UnityEngine;
 public class SoulScript : MonoBehaviour {
 
 	public bool isKey;
-	public float speed = 3f;
+	float speed = 3f;
 
 	Vector3 destination;
 
