@@ -67,9 +67,10 @@ namespace UnityEngine
 		public void SetActive(bool value)
 		{
 			bool was = activeInHierarchy;
+			List<Component> live = Tree().Where(go => go.activeInHierarchy).SelectMany(go => go.components).ToList();
 			active = value;
 			if (was && !activeInHierarchy)
-				Host.Disable(this);
+				Host.Disable(live);
 			else if (!was && activeInHierarchy)
 				Host.WakeTree(this);
 		}
