@@ -125,14 +125,10 @@ public class PolygonGenerator : MonoBehaviour
 				top = float.MinValue;
 				bottom = float.MaxValue;
 				for (int j=0;j<array.Count; j++) {
-						if(array[j].sqrMagnitude>edgePoint.sqrMagnitude)
-						{
 								if(array[j].y > top)
 								{
 									top = array[j].y;
 								}
-								
-						}
 						if(array[j].y < bottom)
 						{
 									bottom = array[j].y;

@@ -225,17 +225,19 @@ public class MechanismTests : Scene
 	[Fact]
 	public void PolygonGeneratorTracesTerrainIntoLocalPointsAndWrapsABox()
 	{
-		var terrain = Add<BoxCollider2D>("Terrain", 3, 2);
-		terrain.size = new Vector2(2, 1);
+		var terrain = Add<BoxCollider2D>("Terrain", -5, -2);
+		terrain.size = new Vector2(3, 1);
 		terrain.gameObject.layer = 30;
-		var generator = Add<PolygonGenerator>("Generator", 3, 0);
+		var generator = Add<PolygonGenerator>("Generator", -5, -4);
 		Host.Step();
 		generator.generate();
-		Corners(generator, 1, 1.5f, 2.5f);
+		Corners(generator, 1.5f, 1.5f, 2.5f);
 		Assert.InRange(generator.GetComponent<PolygonCollider2D>().points.Length, 4, 8);
 		generator.generateBox = true;
 		generator.generate();
-		Corners(generator, 2, 0.5f, 3.5f);
+		Corners(generator, 2.5f, 0.5f, 3.5f);
+		generator.generate();
+		Corners(generator, 2.5f, 0.5f, 3.5f);
 	}
 
 	static void Corners(PolygonGenerator generator, float x, float bottom, float top)
