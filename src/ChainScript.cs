@@ -28,9 +28,9 @@ public class ChainScript : MonoBehaviour {
 		float angle = transform.eulerAngles.z*Mathf.Deg2Rad;
 		for (int i=0; i <= count; i++)
 		{
-			// Link 0 sits at the +width/2 end and each next link steps size back along the rotated
+			// Link 0 sits at the -width/2 end and each next link steps size on along the rotated
 			// axis; z alternates 0 and -1 with the two link prefabs.
-			Vector3 vel = new Vector3(transform.position.x - (-width*0.5f + i*size)*Mathf.Cos (angle), transform.position.y - (-width*0.5f + i*size)*Mathf.Sin(angle), -(i%2));
+			Vector3 vel = new Vector3(transform.position.x + (-width*0.5f + i*size)*Mathf.Cos (angle), transform.position.y + (-width*0.5f + i*size)*Mathf.Sin(angle), -(i%2));
 
 			GameObject child = Instantiate(Resources.Load("chainLink"+i%2, typeof(GameObject)), vel, Quaternion.identity) as GameObject;
 		 	child.transform.parent = transform;

@@ -29,9 +29,9 @@ public class GhostAiChaseScript : MonoBehaviour
 	{
 		controller = GetComponent<GhostControllerScript>();
 		target = null;
-		// One ray every 6 degrees, so a 60 degree cone gives 10 rays; a scanAngle below 6 gives an
-		// empty array and no scan at all.
-		poly = new Vector2[scanAngle / 6];
+		// One ray every 6 degrees from edge to edge, so a 60 degree cone gives 11 rays and a
+		// scanAngle below 6 gives one.
+		poly = new Vector2[scanAngle / 6 + 1];
 		path = new List<Vector2>();
 		
 		CreateChain();
@@ -254,6 +254,7 @@ public class GhostAiChaseScript : MonoBehaviour
 		}
 		if(target == null)
 		{
+			chainIndex = -1;
 			for( int i = 0 ;i < arrChain.Length;i ++ )
 				arrChain[i].SetActive(false);
 		}

@@ -23,7 +23,7 @@ public class GhostAiLinearScript : MonoBehaviour
 		controller = GetComponent<GhostControllerScript>();
 		target = null;
 		scanTimer = 0f;
-		poly = new Vector2[scanAngle / 6];
+		poly = new Vector2[scanAngle / 6 + 1];
 	}
 	
 	void LateUpdate()

@@ -31,7 +31,7 @@ public class GhostAiTeleportScript : MonoBehaviour
 		target = null;
 		teleportDelay = 0f;
 		moveTimer = 0f;
-		poly = new Vector2[scanAngle / 6];
+		poly = new Vector2[scanAngle / 6 + 1];
 	}
 	
 	void LateUpdate ()

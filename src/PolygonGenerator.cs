@@ -108,6 +108,12 @@ public class PolygonGenerator : MonoBehaviour
 									rayDirection = (rayPosition-centerPosition).normalized;
 									rayDirection = Quaternion.AngleAxis (inverse ? -rotateAngle : rotateAngle, Vector3.forward) * rayDirection;
 								}
+								else if (Physics2D.Raycast (centerPosition, rayDirection, Mathf.Infinity, checkLayer).collider == null)
+								{
+									// Before the first hit the probe walks straight on, so with
+									// nothing ahead it would never reach an outline.
+									return;
+								}
 								break;
 						}
 				}

@@ -95,6 +95,8 @@ public class MechanismTests : Scene
 		Host.Step();
 		Transform[] links = Children(chain);
 		Assert.Equal((16, 2, 15), (links.Length, chain.GetComponents<SpringJoint2D>().Length, links.Count(l => l.GetComponent<HingeJoint2D>() != null)));
+		Assert.All(chain.GetComponents<SpringJoint2D>(), s => Assert.InRange(Vector2.Distance(s.anchor, s.connectedBody.transform.position), 0.4f, 0.6f));
+		Assert.All(links.Skip(1), l => { var h = l.GetComponent<HingeJoint2D>(); Assert.InRange(Vector2.Distance((Vector2)l.position + h.anchor, (Vector2)h.connectedBody.transform.position + h.connectedAnchor), 0, 0.01f); });
 		System.Action<bool> solid = on => Assert.All(links, l => Assert.True(l.collider2D.isTrigger != on && l.GetComponent<SpriteBlend>().getBlendColor().a == (on ? 1 : 0)));
 		solid(false);
 
@@ -229,7 +231,10 @@ public class MechanismTests : Scene
 		terrain.size = new Vector2(3, 1);
 		terrain.gameObject.layer = 30;
 		var generator = Add<PolygonGenerator>("Generator", -5, -4);
+		var lone = Add<PolygonGenerator>("Lone", 5, -4);
 		Host.Step();
+		Assert.True(System.Threading.Tasks.Task.Run(lone.generate).Wait(2000));
+		Assert.Empty(lone.GetComponent<PolygonCollider2D>().points);
 		generator.generate();
 		Corners(generator, 1.5f, 1.5f, 2.5f);
 		Assert.InRange(generator.GetComponent<PolygonCollider2D>().points.Length, 4, 8);
