@@ -48,6 +48,10 @@ public class PolygonGenerator : MonoBehaviour
 	void ray ()
 	{
 		float rotateAngle = 3;
+		// Until its first hit the probe walks straight along rayDirection, so with nothing ahead
+		// it would never reach an outline.
+		if (Physics2D.Raycast (centerPosition, rayDirection, Mathf.Infinity, checkLayer).collider == null)
+			return;
 		while (!isFinish) {
 				// Each pass sweeps up to 360/3 = 120 ray steps of 3 degrees; a miss moves the
 				// probe and restarts the sweep.
@@ -107,12 +111,6 @@ public class PolygonGenerator : MonoBehaviour
 								{
 									rayDirection = (rayPosition-centerPosition).normalized;
 									rayDirection = Quaternion.AngleAxis (inverse ? -rotateAngle : rotateAngle, Vector3.forward) * rayDirection;
-								}
-								else if (Physics2D.Raycast (centerPosition, rayDirection, Mathf.Infinity, checkLayer).collider == null)
-								{
-									// Before the first hit the probe walks straight on, so with
-									// nothing ahead it would never reach an outline.
-									return;
 								}
 								break;
 						}
