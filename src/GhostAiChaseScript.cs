@@ -118,7 +118,7 @@ public class GhostAiChaseScript : MonoBehaviour
 				{
 					// The last waypoint is pinned to the live player position so the chain and the
 					// pull follow the player between repaths.
-					path[path.Count-1] = (Vector2)target.position;
+					path[path.Count-1] = target.position;
 					controller.setDirection(path[0] - controller.position);
 					controller.speed = speed;
 					controller.mass = mass;

@@ -133,7 +133,7 @@ public class GhostAiTeleportScript : MonoBehaviour
 						// the player.
 						for(int i = iSit;i < iSit + 10;i ++)
 						{
-							rd = Quaternion.AngleAxis((float)i*36f,Vector3.forward) * Vector2.up;
+							rd = Quaternion.AngleAxis(i*36f,Vector3.forward) * Vector2.up;
 							RaycastHit2D hit = Physics2D.Raycast(target.transform.position,rd,teleportDistance,(1<<LayerMask.NameToLayer("Object")) | (1<<LayerMask.NameToLayer("Wall")));
 							
 							// A miss leaves the point at zero, so the full teleportDistance is

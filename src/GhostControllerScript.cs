@@ -247,7 +247,7 @@ public class GhostControllerScript : MonoBehaviour {
 		velocity += steering / mass;
 		// Speed and mass must be set before calling; both default to 0, and a mass of 0 divides by
 		// zero.
-		transform.position = (Vector2)position + (velocity * Time.deltaTime);
+		transform.position = position + (velocity * Time.deltaTime);
 	}
 	
 	public Vector2 position {

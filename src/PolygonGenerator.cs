@@ -172,7 +172,7 @@ public class PolygonGenerator : MonoBehaviour
 		array = new List<Vector2> ();
 		poly = GetComponent<PolygonCollider2D> ();
 		if (poly == null) {
-				poly = (PolygonCollider2D)gameObject.AddComponent<PolygonCollider2D> ();
+				poly = gameObject.AddComponent<PolygonCollider2D> ();
 		}
 		rayPosition = Vector2.zero;
 		rayDirection = Vector2.up;

@@ -132,7 +132,7 @@ public class SpineBlend : MonoBehaviour
 					// Distance as a fraction of the radius: 0 at the light centre, 1 or more at
 					// the edge, where the light adds black.
 					float dist = Vector3.Distance (light.gameObject.transform.position, collider2D.transform.position) / light.LightRadius;
-					var c = (Color)(new Color (light.LightColor.r, light.LightColor.g, light.LightColor.b));
+					var c = new Color (light.LightColor.r, light.LightColor.g, light.LightColor.b);
 					// inverse and lerp
 					targetColor += Color.Lerp (c, Color.black, (Mathf.Clamp (dist, 0, 1)));
 				}

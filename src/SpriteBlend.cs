@@ -104,7 +104,7 @@ public class SpriteBlend : MonoBehaviour
 				if (light.LightEnabled)
 				{
 					float dist = Vector3.Distance (light.gameObject.transform.position, collider2D.transform.position) / light.LightRadius;
-					var c = (Color)(new Color (light.LightColor.r, light.LightColor.g, light.LightColor.b));
+					var c = new Color (light.LightColor.r, light.LightColor.g, light.LightColor.b);
 					// inverse and lerp
 					targetColor += Color.Lerp (c, Color.black, (Mathf.Clamp (dist, 0, 1)));
 				}

@@ -62,7 +62,7 @@ public class StageController : MonoBehaviour
 			}
 		}
 
-		Vector2 moveVec = (Vector2)Vector3.zero;
+		Vector2 moveVec = Vector2.zero;
 		if (touchDown
 		    && Input.GetMouseButton (0))
 		{
