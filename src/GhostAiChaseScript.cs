@@ -56,10 +56,9 @@ public class GhostAiChaseScript : MonoBehaviour
 			{
 				for(int i = 0;i < poly.Length;i ++)
 				{
-					Vector3 rd = Vector3.zero;
 					// Rays fan from -scanAngle/2 relative to the current facing, stepping 6
 					// degrees each.
-					rd = Quaternion.AngleAxis(scanAngle * -0.5f + i * 6, Vector3.forward) * controller.getDirection();
+					Vector3 rd = Quaternion.AngleAxis(scanAngle * -0.5f + i * 6, Vector3.forward) * controller.getDirection();
 					RaycastHit2D hit = Physics2D.Raycast(transform.position,rd,scanRange,checkLayer);
 					
 					if(hit.collider != null)

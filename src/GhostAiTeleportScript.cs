@@ -45,9 +45,7 @@ public class GhostAiTeleportScript : MonoBehaviour
 			{
 				for(int i = 0;i < poly.Length;i ++)
 				{
-					Vector3 rd = Vector3.zero;
-					
-					rd = Quaternion.AngleAxis(scanAngle * -0.5f + i * 6, Vector3.forward) * controller.getDirection();
+					Vector3 rd = Quaternion.AngleAxis(scanAngle * -0.5f + i * 6, Vector3.forward) * controller.getDirection();
 					RaycastHit2D hit = Physics2D.Raycast(transform.position,rd,scanRange,checkLayer);
 					
 					if(hit.collider != null)

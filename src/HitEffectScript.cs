@@ -4,9 +4,6 @@ using Spine;
 public class HitEffectScript : MonoBehaviour {
     private SkeletonAnimation skeleton;
 
-	public HitEffectScript () {
-	}
-
     private void Awake()
     {
         skeleton = GetComponent<SkeletonAnimation>();
