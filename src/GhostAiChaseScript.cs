@@ -174,9 +174,9 @@ public class GhostAiChaseScript : MonoBehaviour
 						else
 							rayVec = path[i] - path[i-1];
 						
-						// Five steps per unit matches the 0.2 link spacing used by rayHVec.
+						// Five steps per unit matches the chainSize spacing used by rayHVec.
 						int len = (int)(rayVec.magnitude * 5f);
-						Vector2 rayHVec = rayVec.normalized * 0.2f;
+						Vector2 rayHVec = rayVec.normalized * chainSize;
 						
 						for(int j = 0;j <= len && chainNumber < arrChain.Length;chainNumber ++,j ++ )
 						{
