@@ -3,7 +3,7 @@ using UnityEngine;
 public class AltarScript : MonoBehaviour {
 	private SkeletonAnimation skeleton;
 	private ParticleEmitter particle;
-	private Object[] key;
+	private Object[] chaseGhosts;
 	private int count;
 
 	// particle
@@ -27,10 +27,10 @@ public class AltarScript : MonoBehaviour {
 			}
 		};
 		
-		key = FindObjectsOfType(typeof(GhostAiChaseScript));
-		count = key.Length;
+		chaseGhosts = FindObjectsOfType(typeof(GhostAiChaseScript));
+		count = chaseGhosts.Length;
 		// Starts at "N_0": count was just taken from the same search, e.g. 3 ghosts gives "3_0".
-		skeleton.state.SetAnimation(0,string.Format("{0}_{1}",count,count- key.Length),false);
+		skeleton.state.SetAnimation(0,string.Format("{0}_{1}",count,count- chaseGhosts.Length),false);
 
 		// particle
 		altarEffect = transform.FindChild("AltarEffect").GetComponent<SpriteRenderer>();
@@ -119,9 +119,9 @@ public class AltarScript : MonoBehaviour {
 	
 	public void KeyAction()
 	{
-		key = FindObjectsOfType(typeof(GhostAiChaseScript));
+		chaseGhosts = FindObjectsOfType(typeof(GhostAiChaseScript));
 		// Moves to "count_gone", e.g. 3 ghosts with 1 left gives "3_2".
-		skeleton.state.SetAnimation(0,string.Format("{0}_{1}",count,count- key.Length),false);
+		skeleton.state.SetAnimation(0,string.Format("{0}_{1}",count,count- chaseGhosts.Length),false);
 	}
 
 	// particle

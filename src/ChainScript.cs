@@ -30,9 +30,9 @@ public class ChainScript : MonoBehaviour {
 		{
 			// Link 0 sits at the -width/2 end and each next link steps size on along the rotated
 			// axis; z alternates 0 and -1 with the two link prefabs.
-			Vector3 vel = new Vector3(transform.position.x + (-width*0.5f + i*size)*Mathf.Cos (angle), transform.position.y + (-width*0.5f + i*size)*Mathf.Sin(angle), -(i%2));
+			Vector3 linkPosition = new Vector3(transform.position.x + (-width*0.5f + i*size)*Mathf.Cos (angle), transform.position.y + (-width*0.5f + i*size)*Mathf.Sin(angle), -(i%2));
 
-			GameObject child = Instantiate(Resources.Load("chainLink"+i%2, typeof(GameObject)), vel, Quaternion.identity) as GameObject;
+			GameObject child = Instantiate(Resources.Load("chainLink"+i%2, typeof(GameObject)), linkPosition, Quaternion.identity) as GameObject;
 		 	child.transform.parent = transform;
 			if (i == 0)
 			{

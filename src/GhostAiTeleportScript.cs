@@ -126,10 +126,10 @@ public class GhostAiTeleportScript : MonoBehaviour
 						Vector3 rd = Quaternion.AngleAxis(Random.Range(0f,360f),Vector3.forward) * Vector2.up;
 						Vector3 angleVec = Vector3.zero;
 						
-						int iSit = Random.Range(0,10);
+						int startIndex = Random.Range(0,10);
 						// Tests 10 directions 36 degrees apart, starting at a random one, around
 						// the player.
-						for(int i = iSit;i < iSit + 10;i ++)
+						for(int i = startIndex;i < startIndex + 10;i ++)
 						{
 							rd = Quaternion.AngleAxis(i*36f,Vector3.forward) * Vector2.up;
 							RaycastHit2D hit = Physics2D.Raycast(target.transform.position,rd,teleportDistance,(1<<LayerMask.NameToLayer("Object")) | (1<<LayerMask.NameToLayer("Wall")));
